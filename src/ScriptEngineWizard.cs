@@ -13,7 +13,6 @@ using Aga.Controls.Tree.NodeControls;
 using ScriptEngineInterface;
 using Plugin.ScriptEngine;
 using ICSharpCode.SharpZipLib.Zip;
-using Cydemex.CydemexPS.Server.Configuration;
 using Cydemex.CydemexPS.Security;
 
 namespace Plugin.UI.ScriptEngine

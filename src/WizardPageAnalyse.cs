@@ -54,6 +54,7 @@ namespace Plugin.UI.ScriptEngine
                     currentItem = this.statusItemScriptBase;
                     ScriptEngineInterface.ReportableEventHandler handler;
                     handler = new ScriptEngineInterface.ReportableEventHandler(scriptEngine_ReportStatusChanged);
+                    this.ScriptEngine.ScriptBase.ProgressUpdate += handler;
                     this.ScriptEngine.ScriptBase.InitScriptBase(ScriptEngine.Settings.ScriptBasePath);
                     DisplayProcessedDatabaseScripts();
                 }

@@ -449,7 +449,7 @@ namespace Plugin.UI.ScriptEngine
                 ClearAll();
 
                 ThreadSafe.ProgressBar.Minimium(this.progressBar, 0);
-                ThreadSafe.ProgressBar.Minimium(this.progressBar, 100);
+                ThreadSafe.ProgressBar.Maximum(this.progressBar, 100);
                 // Placeholder row shown while the script base loads. It is removed once the real
                 // nodes exist.
                 TaskTreeNode dummyNode = new TaskTreeNode("Hämtar exekveringsplan...");
@@ -644,7 +644,7 @@ namespace Plugin.UI.ScriptEngine
                     else
                     {
                         ThreadSafe.SetText(this.labelSqlServerMessage, "Uppdatering av databasen genomförd utan problem. Ändringar sparade.");
-                        log.Info("Uppdatering av databasen genomförd utan problem. Ändringar sparade. Nytt versionsnummer är " + this.CydemexInfo.CydemexDBVersion.ToString());
+                        log.Info("Uppdatering av databasen genomförd utan problem. Ändringar sparade. Nytt versionsnummer är " + this.CydemexInfo.CydemexDBVersion[0]);
                     }
                 }
             }

@@ -7,7 +7,6 @@ using Plugin.ScriptEngine;
 using PluginInterface;
 using Plugin.Alias;
 using Plugin.CydemexInfo;
-using Plugin.QueryAnalyser;
 using Cydemex.CydemexPS.Security;
 
 namespace Plugin.UI.ScriptEngine

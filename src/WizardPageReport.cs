@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using Plugin.CydemexInfo;
 using Plugin.ScriptEngine;
-using Plugin.Sql;
 using Plugin.Database;
 
 
