@@ -14,7 +14,12 @@ namespace Plugin.UI.ScriptEngine
 		private Button buttonOk;
 		private Button buttonCancel;
 
-		public ElevationLoginForm() : this("Ange lösenord för sa (systemadministratör)")
+		/// <summary>
+		/// The message shown when the caller gives none
+		/// </summary>
+		internal const string DefaultMessage = "Ange lösenord för sa (systemadministratör)";
+
+		public ElevationLoginForm() : this(DefaultMessage)
 		{
 		}
 
@@ -49,7 +54,7 @@ namespace Plugin.UI.ScriptEngine
 	{
 		public static PasswordProviderDelegate GetElevationProvider(Control owner)
 		{
-			return GetElevationProvider(owner, "Ange lösenord för sa (systemadministratör)");
+			return GetElevationProvider(owner, ElevationLoginForm.DefaultMessage);
 		}
 
 		/// <summary>

@@ -155,15 +155,15 @@ namespace Plugin.UI.QueryAnalyser
 	/// </summary>
 	public class Main
 	{
-		public Form OpenFile(string path)
+		public void OpenFile(string path)
 		{
-			return OpenFile(path, 0, 0);
+			OpenFile(path, 0, 0);
 		}
 
 		/// <summary>
 		/// Opens the file with the lines from fromLine (0-based) up to toLine selected.
 		/// </summary>
-		public Form OpenFile(string path, int fromLine, int toLine)
+		public void OpenFile(string path, int fromLine, int toLine)
 		{
 			string[] lines = File.ReadAllLines(path);
 			TextBox text = new TextBox { Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Both, HideSelection = false, Name = "textQuery" };
@@ -178,7 +178,6 @@ namespace Plugin.UI.QueryAnalyser
 			form.Controls.Add(text);
 			form.Show();
 			text.Select(start, Math.Max(Math.Min(end, text.TextLength) - start, 0));
-			return form;
 		}
 	}
 }

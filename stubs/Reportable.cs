@@ -63,7 +63,7 @@ namespace ScriptEngineInterface
 		public TaskStatus Status { get; set; }
 		public double Progress { get; set; }
 		/// <summary>The last message raised, for the report.</summary>
-		public string LastMessage { get; private set; }
+		internal string LastMessage { get; private set; }
 
 		public event ReportableEventHandler ItemStarted;
 		public event ReportableEventHandler ItemFinished;
@@ -84,11 +84,11 @@ namespace ScriptEngineInterface
 			handler?.Invoke(this, new ReportableEventArgs(this, message, ex));
 		}
 
-		public void OnItemStarted(string message) { Raise(ItemStarted, message); }
-		public void OnItemFinished(string message) { Raise(ItemFinished, message); }
-		public void OnInfo(string message) { Raise(Info, message); }
-		public void OnWarn(string message) { Raise(Warn, message); }
-		public void OnError(string message, Exception ex) { Raise(Error, message, ex); }
-		public void OnProgressUpdate(string message) { Raise(ProgressUpdate, message); }
+		internal void OnItemStarted(string message) { Raise(ItemStarted, message); }
+		internal void OnItemFinished(string message) { Raise(ItemFinished, message); }
+		internal void OnInfo(string message) { Raise(Info, message); }
+		internal void OnWarn(string message) { Raise(Warn, message); }
+		internal void OnError(string message, Exception ex) { Raise(Error, message, ex); }
+		internal void OnProgressUpdate(string message) { Raise(ProgressUpdate, message); }
 	}
 }

@@ -152,6 +152,7 @@ namespace Aga.Controls.Tree
 		private const int Indent = 16;
 		private readonly Dictionary<Node, TreeNodeAdv> m_Rows = new Dictionary<Node, TreeNodeAdv>();
 		private readonly ToolTip m_ToolTip = new ToolTip();
+		private string m_ToolTipText;
 		private TreeModel m_Model;
 		private int m_Updating;
 
@@ -350,6 +351,13 @@ namespace Aga.Controls.Tree
 				NodeMouseDoubleClick?.Invoke(this, new TreeNodeAdvMouseEventArgs(e, row));
 		}
 
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			m_ToolTipText = null;
+			m_ToolTip.Hide(this);
+		}
+
 		/// <summary>The tooltip of the first node control in the column under the mouse that gives one.</summary>
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
@@ -363,8 +371,13 @@ namespace Aga.Controls.Tree
 				if (text == null && row != null && column >= 0 && control.ParentColumn == Columns[column] && provider != null && ShowNodeToolTips)
 					text = provider.GetToolTip(row, control);
 			}
-			if (m_ToolTip.GetToolTip(this) != (text ?? string.Empty))
-				m_ToolTip.SetToolTip(this, text);
+			if (text == m_ToolTipText)
+				return;
+			m_ToolTipText = text;
+			if (text == null)
+				m_ToolTip.Hide(this);
+			else
+				m_ToolTip.Show(text, this, e.X, e.Y + 20);
 		}
 	}
 }
