@@ -54,6 +54,8 @@ namespace Plugin.UI.ScriptEngine
                     currentItem = this.statusItemScriptBase;
                     ScriptEngineInterface.ReportableEventHandler handler;
                     handler = new ScriptEngineInterface.ReportableEventHandler(scriptEngine_ReportStatusChanged);
+                    // A handler left from an earlier, failed load is removed first.
+                    this.ScriptEngine.ScriptBase.ProgressUpdate -= handler;
                     this.ScriptEngine.ScriptBase.ProgressUpdate += handler;
                     this.ScriptEngine.ScriptBase.InitScriptBase(ScriptEngine.Settings.ScriptBasePath);
                     DisplayProcessedDatabaseScripts();
@@ -63,6 +65,10 @@ namespace Plugin.UI.ScriptEngine
             catch (Exception ex)
             {
                 log.Error("Fel vid skapande av exekveringsplan.", ex);
+                // The error is shown on the status item and Back lets the user choose another
+                // script base.
+                ThreadSafe.SetText(this.statusItemScriptBase, ex.Message);
+                SafeToggleBack(true);
             }
         }
 

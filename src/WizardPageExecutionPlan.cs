@@ -237,7 +237,10 @@ namespace Plugin.UI.ScriptEngine
             ClearAll((IReportable)dir);
             foreach (IUpdateItem item in dir.UpdateItems)
             {
-                ClearAll((IReportable)dir);
+                ClearAll((IReportable)item);
+                if (item is UpdateScript)
+                    foreach (SqlStatement statement in ((UpdateScript)item).Statements)
+                        ClearAll(statement);
             }
         }
 
@@ -435,7 +438,8 @@ namespace Plugin.UI.ScriptEngine
         /// <summary>
         /// Runs on the background thread started by ReenterPage. It rebuilds the whole plan tree
         /// from scratch: pre-processing, then version updates, then sync points, then
-        /// post-processing, in that order. Any exception is logged and leaves the buttons disabled.
+        /// post-processing, in that order. Any exception is logged and shown, and only Back is
+        /// enabled.
         /// </summary>
         private void Build()
         {
@@ -559,6 +563,9 @@ namespace Plugin.UI.ScriptEngine
             {
                 ScriptEngine.IsRunning = false;
                 log.Error("Ett fel inträffade vid initiering av exekveringsplans trädet.", e);
+                treePlan.EndUpdate();
+                ThreadSafe.SetText(this.labelSqlServerMessage, "Ett fel inträffade vid initiering av exekveringsplans trädet. " + e.Message);
+                SafeToggleBack(true);
             }
         }
 
@@ -650,7 +657,11 @@ namespace Plugin.UI.ScriptEngine
             }
             catch(Exception ex)
             {
-                log.Warn(ex.Message);
+                log.Error(ex.Message, ex);
+                ThreadSafe.SetText(this.labelProgress, "FEL");
+                ThreadSafe.SetBackColor(this.labelSqlServerMessage, Color.Red);
+                ThreadSafe.SetForeColor(this.labelSqlServerMessage, Color.White);
+                ThreadSafe.SetText(this.labelSqlServerMessage, "Fel vid uppdatering av databasen: " + ex.Message);
             }
             finally
             {
@@ -715,8 +726,10 @@ namespace Plugin.UI.ScriptEngine
                     ScriptEngine.Validator.CheckPreRequisites(cn, null);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                log.Error("Kunde inte kontrollera förkrav.", ex);
+                this.labelSqlServerMessage.Text = ex.Message;
             }
         }
 

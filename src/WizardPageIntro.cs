@@ -59,6 +59,7 @@ namespace Plugin.UI.ScriptEngine
                 }
                 else
                 {
+                    ParentWizard.NextEnabled = false;
                     linkLabel1.Enabled = false;
                 }
             }

@@ -99,9 +99,16 @@ namespace Plugin.UI.ScriptEngine
                 != System.Windows.Forms.DialogResult.Yes)
                 return;
 
-            // This runs only after an explicit Yes; any exception that SendReportToCydemex
-            // rethrows is not caught in this handler.
-            SendReportToCydemex();
+            // This runs only after an explicit Yes; an exception that SendReportToCydemex
+            // rethrows is shown to the user here.
+            try
+            {
+                SendReportToCydemex();
+            }
+            catch (Exception ex)
+            {
+                System.Windows.Forms.MessageBox.Show("Kunde inte generera och skicka rapportfiler.\n\n" + ex.Message, "Skicka rapport", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+            }
         }
 
         private string ElevationTextMessage
@@ -200,17 +207,17 @@ namespace Plugin.UI.ScriptEngine
                     }
                 }
                 log.Info("Komprimerar filer.");
-                // CreateZipFile returns an empty string on failure instead of throwing, and the
-                // return value is not checked, so SendZipByMail still runs with the path.
-                CreateZipFile(zipedFile, reportPath);
+                // CreateZipFile returns an empty string on failure instead of throwing, so the
+                // mail is only sent with an archive that was written.
+                if (CreateZipFile(zipedFile, reportPath).Length == 0)
+                    throw new IOException("Kunde inte komprimera rapportfilerna.");
                 log.Info("Skickar filer till [" + textEmail.Text + "]");
                 SendZipByMail(zipedFile);
             }
             catch (Exception ex)
             {
                 log.Error("Kunde inte generera och skicka rapportfiler.", ex);
-                // Rethrowing with "throw ex" resets the exception's stack trace to this line.
-                throw ex;
+                throw;
             }
         }
 

@@ -68,11 +68,13 @@ namespace Plugin.UI.ScriptEngine
             string path;
             //try get the standard location (if installed) from the registry (current user)
             RegistryKey ApplicationHomeKey = Registry.CurrentUser.OpenSubKey("Software\\Cydemex Lön AB\\Cydemex PS", false);
+            object install = (ApplicationHomeKey != null) ? ApplicationHomeKey.GetValue("Install") : null;
             if (ApplicationHomeKey != null)
+                ApplicationHomeKey.Close();
+            // A key without the "Install" value falls through to the next location.
+            if (install != null)
             {
-                // A null "Install" value would make ToString throw here, and nothing in this
-                // method catches it.
-                path = ApplicationHomeKey.GetValue("Install").ToString();
+                path = install.ToString();
                 path = Path.Combine(path,"Script_MSSQL");
                 if (ValidateScriptBase(path))
                 {

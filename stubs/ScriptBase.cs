@@ -210,7 +210,7 @@ namespace Plugin.ScriptEngine
 		}
 
 		/// <summary>
-		/// Reads the script base anew.
+		/// Reads the script base anew; throws when the folder is not a script base.
 		/// </summary>
 		public void InitScriptBase(string path)
 		{
@@ -221,8 +221,7 @@ namespace Plugin.ScriptEngine
 			if (!ValidateScriptBase(path))
 			{
 				Report(TaskStatus.Failed, 0, "Skriptbasen saknas: " + path);
-				OnError("Skriptbasen saknas: " + path, null);
-				return;
+				throw new DirectoryNotFoundException("Skriptbasen saknas: " + path);
 			}
 			DirectoryInfo[] dirs = new DirectoryInfo(path).GetDirectories();
 			for (int i = 0; i < dirs.Length; i++)

@@ -213,7 +213,8 @@ namespace Aga.Controls.Tree
 
 		public void EndUpdate()
 		{
-			m_Updating--;
+			if (m_Updating > 0)
+				m_Updating--;
 			RequestRedraw();
 		}
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using Ctrlsoft.Windows.Forms;
 using Gui.Wizard;
+using Microsoft.Win32;
 using Xunit;
 using static Plugin.UI.ScriptEngine.Tests.Harness;
 
@@ -40,6 +41,18 @@ namespace Plugin.UI.ScriptEngine.Tests
 				Assert.Equal(100, item.Value);
 				Assert.True(h.Engine.ScriptBase.IsInitialized);
 			}
+			using (Harness h = new Harness())
+			using (Form form = new Form())
+			{
+				h.Engine.Settings.ScriptBasePath = Path.Combine(h.Root, "saknas");
+				WizardPage next = new WizardPage();
+				WizardPageAnalyse page = new WizardPageAnalyse(form, new ScriptEngineUI(h.Host));
+				Wizard wizard = Show(form, page, next);
+				Until(() => wizard.BackEnabled);
+				Assert.Equal("Skriptbasen saknas: " + h.Engine.Settings.ScriptBasePath, form.Controls.Find("statusItemScriptBase", true)[0].Text);
+				Assert.False(wizard.NextEnabled);
+				Assert.False(next.Visible);
+			}
 		}
 
 		[Fact]
@@ -48,13 +61,22 @@ namespace Plugin.UI.ScriptEngine.Tests
 			using (Harness h = new Harness())
 			{
 				Environment.SetEnvironmentVariable("AGDAROOT", null);
-				using (Form form = new Form())
+				// The product's key without its install folder is passed over.
+				Registry.CurrentUser.CreateSubKey("Software\\Cydemex Lön AB\\Cydemex PS").Close();
+				try
 				{
-					WizardPageScriptBase page = new WizardPageScriptBase(form, new ScriptEngineUI(h.Host));
-					Wizard wizard = Show(form, page, new WizardPage());
-					Until(() => page.Visible);
-					Assert.Equal(h.ScriptBase, page.ScriptBasePath);
-					Assert.True(wizard.NextEnabled);
+					using (Form form = new Form())
+					{
+						WizardPageScriptBase page = new WizardPageScriptBase(form, new ScriptEngineUI(h.Host));
+						Wizard wizard = Show(form, page, new WizardPage());
+						Until(() => page.Visible);
+						Assert.Equal(h.ScriptBase, page.ScriptBasePath);
+						Assert.True(wizard.NextEnabled);
+					}
+				}
+				finally
+				{
+					Registry.CurrentUser.DeleteSubKeyTree("Software\\Cydemex Lön AB");
 				}
 				Directory.SetCurrentDirectory(Path.GetTempPath());
 				using (Form form = new Form())

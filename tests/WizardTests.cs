@@ -61,6 +61,7 @@ namespace Plugin.UI.ScriptEngine.Tests
 
 				h.Alias.Select(null);
 				Assert.False(h.Get<LinkLabel>("labelVersionDetails").Enabled);
+				Assert.False(h.Get<Button>("buttonNext").Enabled);
 			}
 		}
 
@@ -124,6 +125,24 @@ namespace Plugin.UI.ScriptEngine.Tests
 				Assert.Equal("UPDATE A SET y = 2", Model(Row(tree, "Uppdateringar", "5.2", "5.2.2 Ny kolumn.sql", "Statement 2")).Information);
 				Assert.Equal(new[] { "5.2.7" }, Row(tree, "Synkroniseringspunkter").Children.Select(r => Model(r).Text));
 				Assert.Equal("Ej påbörjad", script.Status);
+			}
+		}
+
+		[Fact]
+		public void PlanThatCannotBeBuiltShowsWhyAndLetsTheUserGoBack()
+		{
+			using (Harness h = new Harness("version.xml", "<Versions>"))
+			{
+				h.Open();
+				h.Click("buttonNext");
+				Until(() => h.Get<Button>("buttonBack").Enabled);
+				Assert.StartsWith("Ett fel inträffade vid initiering av exekveringsplans trädet.", h.Get<Label>("labelSqlServerMessage").Text);
+				Assert.False(h.Get<Button>("buttonStart").Enabled);
+
+				h.Write("version.xml", "<Versions><Release Version=\"5.2.7\"/></Versions>");
+				h.Click("buttonBack");
+				h.Click("buttonNext");
+				Until(() => h.Get<Button>("buttonStart").Enabled);
 			}
 		}
 
@@ -193,6 +212,23 @@ namespace Plugin.UI.ScriptEngine.Tests
 		}
 	
 		[Fact]
+		public void RunThatThrowsEndsRedWithItsMessage()
+		{
+			using (Harness h = new Harness())
+			{
+				h.Run(() =>
+				{
+					((ScriptEngineInterface.Reportable)h.Engine.ScriptBase.Pre.UpdateItems[0]).ItemStarted +=
+						delegate { throw new InvalidOperationException("Anslutningen bröts"); };
+					h.Click("buttonStart");
+				});
+				Assert.Equal(Color.Red, h.Get<Label>("labelSqlServerMessage").BackColor);
+				Assert.EndsWith("Anslutningen bröts", h.Get<Label>("labelSqlServerMessage").Text);
+				Assert.Equal("FEL", h.Get<Label>("labelProgress").Text);
+			}
+		}
+
+		[Fact]
 		public void CancelDuringARunStopsItAndKeepsTheWindowElseCloses()
 		{
 			using (Harness h = new Harness())
@@ -213,13 +249,17 @@ namespace Plugin.UI.ScriptEngine.Tests
 		}
 
 		[Fact]
-		public void CheckPrerequisitesFailsQuietlyWithoutASqlServer()
+		public void CheckPrerequisitesShowsWhyItFailsWithoutASqlServer()
 		{
 			using (Harness h = new Harness())
 			{
 				h.ToPlan();
+				Label message = h.Get<Label>("labelSqlServerMessage");
+				string before = message.Text;
 				h.Click("buttonCheckPreRequisities");
 				Assert.True(h.Wizard.Visible);
+				Assert.NotEqual(before, message.Text);
+				Assert.NotEmpty(message.Text);
 			}
 		}
 
@@ -303,6 +343,11 @@ namespace Plugin.UI.ScriptEngine.Tests
 				ToReport(h);
 				h.Get<TextBox>("textEmail").Text = "test@support.example";
 				DateTime start = DateTime.Now.AddSeconds(-1);
+				Directory.CreateDirectory(Plugin.CydemexInfo.MapiMailMessage.OutboxPath);
+				Answer(Press("Yes"), f => f is ElevationLoginForm && Press("Avbryt")(f), Press("OK"));
+				h.Click("buttonSend");
+				Assert.Empty(Directory.GetFiles(Plugin.CydemexInfo.MapiMailMessage.OutboxPath).Where(f => File.GetLastWriteTime(f) >= start));
+
 				Answer(Press("Yes"), Password("sa-lösen"));
 				h.Click("buttonSend");
 				string message = Directory.GetFiles(Plugin.CydemexInfo.MapiMailMessage.OutboxPath).Where(f => File.GetLastWriteTime(f) >= start).Single();
