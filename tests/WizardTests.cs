@@ -346,7 +346,7 @@ namespace Plugin.UI.ScriptEngine.Tests
 				Directory.CreateDirectory(Plugin.CydemexInfo.MapiMailMessage.OutboxPath);
 				Answer(Press("Yes"), f => f is ElevationLoginForm && Press("Avbryt")(f), Press("OK"));
 				h.Click("buttonSend");
-				Assert.Empty(Directory.GetFiles(Plugin.CydemexInfo.MapiMailMessage.OutboxPath).Where(f => File.GetLastWriteTime(f) >= start));
+				Assert.DoesNotContain(Directory.GetFiles(Plugin.CydemexInfo.MapiMailMessage.OutboxPath), f => File.GetLastWriteTime(f) >= start);
 
 				Answer(Press("Yes"), Password("sa-lösen"));
 				h.Click("buttonSend");
