@@ -31,16 +31,11 @@ namespace Plugin.UI.ScriptEngine
 		/// The images are loaded once per type and shared by every node.
 		/// </summary>
 		private static ComponentResourceManager resources = new ComponentResourceManager(typeof(Resources));
-		/// <summary>
-		/// The field names do not match the resource keys they load, for example m_OKImage loads
-		/// "Warning"; which image is shown for a status is set by the switch below, not by the
-		/// field name.
-		/// </summary>
 		private static Image m_RunImage = ((Image)(resources.GetObject("Run")));
-		private static Image m_OKImage = ((Image)(resources.GetObject("Warning")));
+		private static Image m_WarningImage = ((Image)(resources.GetObject("Warning")));
 		private static Image m_ErrorImage = ((Image)(resources.GetObject("Critical")));
-		private static Image m_CancelImage = ((Image)(resources.GetObject("OK")));
-		private static Image m_TerminateImage = ((Image)(resources.GetObject("Pause")));
+		private static Image m_OkImage = ((Image)(resources.GetObject("OK")));
+		private static Image m_PauseImage = ((Image)(resources.GetObject("Pause")));
 
 		#endregion members
 
@@ -142,7 +137,7 @@ namespace Plugin.UI.ScriptEngine
 						Status = "Kör...";
 						break;
 					case TaskStatus.TaskOk:
-						StatusIcon = TaskTreeNode.m_OKImage;
+						StatusIcon = TaskTreeNode.m_WarningImage;
 						Status = "Varning";
 						break;
 					case TaskStatus.TaskError:
@@ -150,12 +145,12 @@ namespace Plugin.UI.ScriptEngine
 						Status = "Fel";
 						break;
 					case TaskStatus.TaskDone:
-						StatusIcon = TaskTreeNode.m_CancelImage;
+						StatusIcon = TaskTreeNode.m_OkImage;
 						Status = "Ok";
 						break;
 					// Any status not listed here gets the "Pause" image and an empty status text.
 					default:
-						StatusIcon = TaskTreeNode.m_TerminateImage;
+						StatusIcon = TaskTreeNode.m_PauseImage;
 						Status = string.Empty;
 						break;
 				}
