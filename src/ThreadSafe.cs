@@ -46,7 +46,7 @@ namespace Plugin.UI.ScriptEngine
 				Run(bar, delegate { bar.Value = value; });
 			}
 
-			public static void Minimium(System.Windows.Forms.ProgressBar bar, int value)
+			public static void Minimum(System.Windows.Forms.ProgressBar bar, int value)
 			{
 				Run(bar, delegate { bar.Minimum = value; });
 			}

@@ -189,7 +189,7 @@ namespace Plugin.UI.ScriptEngine
         /// Routes every status event of the reportable to the node, so the Status column follows
         /// the item's lifecycle.
         /// </summary>
-        private static void itemStarted(TaskTreeNode treeNode, IReportable reportable)
+        private static void SubStatusEvents(TaskTreeNode treeNode, IReportable reportable)
         {
             reportable.ItemStarted += new ReportableEventHandler(treeNode.StatusChanged);
             reportable.ItemFinished += new ReportableEventHandler(treeNode.StatusChanged);
@@ -272,9 +272,9 @@ namespace Plugin.UI.ScriptEngine
         /// </summary>
         private Node AddScriptsToTree(TaskTreeNode treeNode, VersionDirectory verdir, Version fromVersion)
         {
-            itemStarted(treeNode, verdir);
+            SubStatusEvents(treeNode, verdir);
             SubEvents(verdir);
-            RunEvents((IReportable)verdir);
+            RunEvents(verdir);
             SubProgressEvents(verdir);
 
             Image script = (Image)resource.GetObject("script");
@@ -330,8 +330,8 @@ namespace Plugin.UI.ScriptEngine
                         node.Tag = item;
                         // Each item's status events go to both the folder node and the item's own
                         // node, so both show the item's progress.
-                        itemStarted(treeNode, (IReportable)item);
-                        itemStarted(node, (IReportable)item);      
+                        SubStatusEvents(treeNode, (IReportable)item);
+                        SubStatusEvents(node, (IReportable)item);      
                         SubEvents((IReportable)item);
                         RunEvents((IReportable)item);
                         SubProgressEvents((IReportable)item);
@@ -403,7 +403,7 @@ namespace Plugin.UI.ScriptEngine
                 child.Tag = statement;
                 SubEvents(statement);
                 RunEvents(statement);
-                itemStarted(child, statement);
+                SubStatusEvents(child, statement);
                 
             }
             
@@ -424,7 +424,7 @@ namespace Plugin.UI.ScriptEngine
         /// </summary>
         private string GetInformationStatementsString(UpdateScript script)
         {
-            string ret = String.Format("{0} statements. ", script.Statements.Count); ;
+            string ret = String.Format("{0} statements. ", script.Statements.Count);
             if (script.ScriptType == UpdateScriptType.Old)
                 ret += "Skriptet är av gammal typ och bör konverteras.";
             else if (script.ScriptType == UpdateScriptType.Unknown)
@@ -452,7 +452,7 @@ namespace Plugin.UI.ScriptEngine
 
                 ClearAll();
 
-                ThreadSafe.ProgressBar.Minimium(this.progressBar, 0);
+                ThreadSafe.ProgressBar.Minimum(this.progressBar, 0);
                 ThreadSafe.ProgressBar.Maximum(this.progressBar, 100);
                 // Placeholder row shown while the script base loads. It is removed once the real
                 // nodes exist.
@@ -517,8 +517,8 @@ namespace Plugin.UI.ScriptEngine
                                 // Skippa uppdateringar som är mindre än fromversionen eller större än releaseversionen
                                 if (((ISqlExecutable)script).Version < item.FromVersion || ((ISqlExecutable)script).Version.CompareTo(ScriptEngine.GetReleaseVersion(((ISqlExecutable)script).Version.Major, ((ISqlExecutable)script).Version.Minor)) > 0)
                                     continue;
-                                itemStarted(child, (IReportable)script);
-                                itemStarted((TaskTreeNode)child.Parent, (IReportable)script);
+                                SubStatusEvents(child, (IReportable)script);
+                                SubStatusEvents((TaskTreeNode)child.Parent, (IReportable)script);
                             }
                         }
                     }
@@ -529,11 +529,11 @@ namespace Plugin.UI.ScriptEngine
                         "Synkroniseringspunkter", 
                         "Kontrollerar och synkroniserar databasen med leveransdefinitioner.");
 
-                    itemStarted(syncRoot, this.ScriptEngine.Syncmanager);
+                    SubStatusEvents(syncRoot, this.ScriptEngine.Syncmanager);
                     
                     foreach (SyncPoint sync in ScriptEngine.Syncmanager.SyncPoints)
                     {
-                        AddSynckNodes(syncRoot, sync);
+                        AddSyncNode(syncRoot, sync);
                     }
                 }
                 if (this.ScriptEngine.ScriptBase.HasPost)
@@ -573,7 +573,7 @@ namespace Plugin.UI.ScriptEngine
         /// Adds one node per sync point. All sync points share the Syncmanager's events, so every
         /// sync node shows the same status changes.
         /// </summary>
-        private void AddSynckNodes(TaskTreeNode node, SyncPoint syncpoint)
+        private void AddSyncNode(TaskTreeNode node, SyncPoint syncpoint)
         {
             Image sync = (Image)resource.GetObject("arrow_switch");
             TaskTreeNode child = (TaskTreeNode)AddNode(node, 
@@ -581,7 +581,7 @@ namespace Plugin.UI.ScriptEngine
                 "Synkroniserar databasen med version " + syncpoint.Version.ToString(), 
                 sync);
 
-            itemStarted(child, this.ScriptEngine.Syncmanager);
+            SubStatusEvents(child, this.ScriptEngine.Syncmanager);
             
             
         }
