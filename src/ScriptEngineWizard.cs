@@ -41,11 +41,11 @@ namespace Plugin.UI.ScriptEngine
 		private TreeColumn columnTask;
 		private TreeColumn columnInformation;
 		private TreeColumn columnStatus;
-		private NodeIcon nodeIcon2;
+		private NodeIcon statusIcon;
 		private NodeIcon taskIcon;
 		private NodeTextBox taskColumn;
 		private NodeTextBox statusColumn;
-		private NodeTextBox nodeTextBox1;
+		private NodeTextBox informationColumn;
 
 		#endregion members
 
@@ -53,9 +53,9 @@ namespace Plugin.UI.ScriptEngine
 		/// The UI reference must be stored before InitializeComponent, because the wizard pages are
 		/// constructed there and receive it.
 		/// </summary>
-		public ScriptEngineWizard(ScriptEngineUI m_ScriptEngineUI)
+		public ScriptEngineWizard(ScriptEngineUI scriptEngineUI)
 		{
-			this.m_ScriptEngineUI = m_ScriptEngineUI;
+			this.m_ScriptEngineUI = scriptEngineUI;
 			InitializeComponent();
 		}
 
@@ -152,9 +152,9 @@ namespace Plugin.UI.ScriptEngine
 			this.columnInformation = new Aga.Controls.Tree.TreeColumn();
 			this.taskIcon = new Aga.Controls.Tree.NodeControls.NodeIcon();
 			this.taskColumn = new Aga.Controls.Tree.NodeControls.NodeTextBox();
-			this.nodeIcon2 = new Aga.Controls.Tree.NodeControls.NodeIcon();
+			this.statusIcon = new Aga.Controls.Tree.NodeControls.NodeIcon();
 			this.statusColumn = new Aga.Controls.Tree.NodeControls.NodeTextBox();
-			this.nodeTextBox1 = new Aga.Controls.Tree.NodeControls.NodeTextBox();
+			this.informationColumn = new Aga.Controls.Tree.NodeControls.NodeTextBox();
 			this.wizard = new Gui.Wizard.Wizard();
 			this.pageIntro = new WizardPageIntro(this, this.m_ScriptEngineUI);
 			this.pageShowReport = new WizardPageReport(this, this.m_ScriptEngineUI);
@@ -197,11 +197,11 @@ namespace Plugin.UI.ScriptEngine
 			this.taskColumn.LeftMargin = 3;
 			this.taskColumn.ParentColumn = this.columnTask;
 			// 
-			// nodeIcon2
+			// statusIcon
 			// 
-			this.nodeIcon2.DataPropertyName = "StatusIcon";
-			this.nodeIcon2.LeftMargin = 1;
-			this.nodeIcon2.ParentColumn = this.columnStatus;
+			this.statusIcon.DataPropertyName = "StatusIcon";
+			this.statusIcon.LeftMargin = 1;
+			this.statusIcon.ParentColumn = this.columnStatus;
 			// 
 			// statusColumn
 			// 
@@ -211,14 +211,14 @@ namespace Plugin.UI.ScriptEngine
 			this.statusColumn.LeftMargin = 3;
 			this.statusColumn.ParentColumn = this.columnStatus;
 			// 
-			// nodeTextBox1
+			// informationColumn
 			// 
-			this.nodeTextBox1.DataPropertyName = "Information";
-			this.nodeTextBox1.EditEnabled = false;
-			this.nodeTextBox1.IncrementalSearchEnabled = true;
-			this.nodeTextBox1.LeftMargin = 3;
-			this.nodeTextBox1.ParentColumn = this.columnInformation;
-			this.nodeTextBox1.Trimming= System.Drawing.StringTrimming.Word;
+			this.informationColumn.DataPropertyName = "Information";
+			this.informationColumn.EditEnabled = false;
+			this.informationColumn.IncrementalSearchEnabled = true;
+			this.informationColumn.LeftMargin = 3;
+			this.informationColumn.ParentColumn = this.columnInformation;
+			this.informationColumn.Trimming= System.Drawing.StringTrimming.Word;
 			// 
 			// pageIntro
 			// 

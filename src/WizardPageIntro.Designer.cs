@@ -15,9 +15,9 @@ namespace Plugin.UI.ScriptEngine
         private Label labelOptions;
         private Label labelAlias;
         private PropertyGrid propertyGridSettings;
-        private Label label3;
+        private Label labelVersion;
         private Label labelDbVersion;
-        private System.Windows.Forms.LinkLabel linkLabel1;
+        private System.Windows.Forms.LinkLabel labelVersionDetails;
 
         #region Windows Form Designer generated code
 
@@ -48,9 +48,9 @@ namespace Plugin.UI.ScriptEngine
             this.labelOptions = new System.Windows.Forms.Label();
             this.labelAlias = new System.Windows.Forms.Label();
             this.propertyGridSettings = new System.Windows.Forms.PropertyGrid();
-            this.label3 = new System.Windows.Forms.Label();
+            this.labelVersion = new System.Windows.Forms.Label();
             this.labelDbVersion = new System.Windows.Forms.Label();
-            this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.labelVersionDetails = new System.Windows.Forms.LinkLabel();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridVersionInfo)).BeginInit();
             this.SuspendLayout();
             // 
@@ -123,16 +123,16 @@ namespace Plugin.UI.ScriptEngine
             this.propertyGridSettings.TabIndex = 29;
             this.propertyGridSettings.ToolbarVisible = false;
             // 
-            // label3
+            // labelVersion
             // 
-            this.label3.AutoSize = true;
-            this.label3.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.label3.Location = new System.Drawing.Point(180, 185);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(42, 13);
-            this.label3.TabIndex = 31;
-            this.label3.Text = "Version";
-            this.label3.TextAlign = System.Drawing.ContentAlignment.TopRight;
+            this.labelVersion.AutoSize = true;
+            this.labelVersion.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.labelVersion.Location = new System.Drawing.Point(180, 185);
+            this.labelVersion.Name = "labelVersion";
+            this.labelVersion.Size = new System.Drawing.Size(42, 13);
+            this.labelVersion.TabIndex = 31;
+            this.labelVersion.Text = "Version";
+            this.labelVersion.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // labelDbVersion
             // 
@@ -144,25 +144,25 @@ namespace Plugin.UI.ScriptEngine
             this.labelDbVersion.TabIndex = 30;
             this.labelDbVersion.Text = "(inget)";
             // 
-            // linkLabel1
+            // labelVersionDetails
             // 
-            this.linkLabel1.AutoSize = true;
-            this.linkLabel1.Enabled = false;
-            this.linkLabel1.Location = new System.Drawing.Point(332, 185);
-            this.linkLabel1.Name = "labelVersionDetails";
-            this.linkLabel1.Size = new System.Drawing.Size(58, 13);
-            this.linkLabel1.TabIndex = 32;
-            this.linkLabel1.TabStop = true;
-            this.linkLabel1.Text = "Detaljer >>";
-            this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.labelVersionDetails.AutoSize = true;
+            this.labelVersionDetails.Enabled = false;
+            this.labelVersionDetails.Location = new System.Drawing.Point(332, 185);
+            this.labelVersionDetails.Name = "labelVersionDetails";
+            this.labelVersionDetails.Size = new System.Drawing.Size(58, 13);
+            this.labelVersionDetails.TabIndex = 32;
+            this.labelVersionDetails.TabStop = true;
+            this.labelVersionDetails.Text = "Detaljer >>";
+            this.labelVersionDetails.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.labelVersionDetails_LinkClicked);
             // 
             // WizardPageIntro
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.dataGridVersionInfo);
-            this.Controls.Add(this.linkLabel1);
-            this.Controls.Add(this.label3);
+            this.Controls.Add(this.labelVersionDetails);
+            this.Controls.Add(this.labelVersion);
             this.Controls.Add(this.labelDbVersion);
             this.Controls.Add(this.propertyGridSettings);
             this.Controls.Add(this.labelAlias);
@@ -183,8 +183,8 @@ namespace Plugin.UI.ScriptEngine
             this.Controls.SetChildIndex(this.labelAlias, 0);
             this.Controls.SetChildIndex(this.propertyGridSettings, 0);
             this.Controls.SetChildIndex(this.labelDbVersion, 0);
-            this.Controls.SetChildIndex(this.label3, 0);
-            this.Controls.SetChildIndex(this.linkLabel1, 0);
+            this.Controls.SetChildIndex(this.labelVersion, 0);
+            this.Controls.SetChildIndex(this.labelVersionDetails, 0);
             this.Controls.SetChildIndex(this.dataGridVersionInfo, 0);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridVersionInfo)).EndInit();
             this.ResumeLayout(false);

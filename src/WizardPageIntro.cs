@@ -14,25 +14,25 @@ namespace Plugin.UI.ScriptEngine
     partial class WizardPageIntro : ScriptEngineWizardPage
     {
         private bool onlyOnce = true;
-        private PluginEvent plugin = null;
+        private PluginEvent pluginEventHandler = null;
         public WizardPageIntro(Form parent, ScriptEngineUI ScriptEngineUI)
             : base(parent, ScriptEngineUI)
         {
             InitializeComponent();
             // The delegate is kept in a field so the same instance that is added on Load can be
             // removed on closing.
-            plugin = OnAliasPluginChanged;
+            pluginEventHandler = OnAliasPluginChanged;
         }
 
         private void OnAliasPluginChanged(object sender, PluginEventArgs e)
         {
             if (e is SelectedConnectionChangedEvent)
             {
-                SelectedConnectionChangedEvent aliasPlugin = (SelectedConnectionChangedEvent)e;
+                SelectedConnectionChangedEvent selectionChanged = (SelectedConnectionChangedEvent)e;
 
-                if (aliasPlugin.NewSelection != null)
+                if (selectionChanged.NewSelection != null)
                 {
-                    labelAlias.Text = aliasPlugin.NewSelection.Database + " på " + aliasPlugin.NewSelection.Server;
+                    labelAlias.Text = selectionChanged.NewSelection.Database + " på " + selectionChanged.NewSelection.Server;
                     CydemexInfo.ReadCydemexDBVersion();
                     // The label is left empty when no version was read or when its first entry is
                     // null.
@@ -40,10 +40,10 @@ namespace Plugin.UI.ScriptEngine
                         string.Empty :
                         CydemexInfo.CydemexDBVersion[0].ToString();
 
-                    ScriptEngine.Settings.Database = aliasPlugin.NewSelection.Database;
-                    ScriptEngine.Settings.Server = aliasPlugin.NewSelection.Server;
-                    ScriptEngine.Settings.Username = aliasPlugin.NewSelection.Authentication.User;
-                    ScriptEngine.Settings.Password = aliasPlugin.NewSelection.Authentication.Password;
+                    ScriptEngine.Settings.Database = selectionChanged.NewSelection.Database;
+                    ScriptEngine.Settings.Server = selectionChanged.NewSelection.Server;
+                    ScriptEngine.Settings.Username = selectionChanged.NewSelection.Authentication.User;
+                    ScriptEngine.Settings.Password = selectionChanged.NewSelection.Authentication.Password;
                     // The last-backup-date check is turned off only for users who are authorized
                     // as internal.
                     ScriptEngine.Settings.CheckLastBackupDate = !Security.Instance.AuthorizedInternal;
@@ -55,12 +55,12 @@ namespace Plugin.UI.ScriptEngine
                     timer.Stop();
                     timer.Start();
                     ParentWizard.NextEnabled = true;
-                    linkLabel1.Enabled = true;
+                    labelVersionDetails.Enabled = true;
                 }
                 else
                 {
                     ParentWizard.NextEnabled = false;
-                    linkLabel1.Enabled = false;
+                    labelVersionDetails.Enabled = false;
                 }
             }
         }
@@ -75,11 +75,11 @@ namespace Plugin.UI.ScriptEngine
 
         private void WizardPageIntro_Load(object sender, EventArgs e)
         {
-            ScriptEngineUI.Host.PluginEvent += plugin;
+            ScriptEngineUI.Host.PluginEvent += pluginEventHandler;
         }
         private void WizardPageIntro_ParentFormClosing(object sender, FormClosingEventArgs e)
         {
-            ScriptEngineUI.Host.PluginEvent -= plugin;
+            ScriptEngineUI.Host.PluginEvent -= pluginEventHandler;
         }
 
 
@@ -168,7 +168,7 @@ namespace Plugin.UI.ScriptEngine
             }
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void labelVersionDetails_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // Each click toggles the grid, but it never opens while no connection is selected.
             dataGridVersionInfo.Visible = !dataGridVersionInfo.Visible && this.Alias.HasSelection;

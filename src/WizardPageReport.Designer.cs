@@ -15,9 +15,9 @@ namespace Plugin.UI.ScriptEngine
         private System.Windows.Forms.Button buttonShowReport;
         private System.Windows.Forms.SaveFileDialog saveFileDialog;
         private System.Windows.Forms.CheckBox checkIncludeSnapshot;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelActions;
         private System.Windows.Forms.Button buttonSavesnapshot;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label labelReportToCydemex;
         private System.Windows.Forms.TextBox textEmail;
 
 
@@ -50,9 +50,9 @@ namespace Plugin.UI.ScriptEngine
             this.buttonShowReport = new System.Windows.Forms.Button();
             this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
             this.checkIncludeSnapshot = new System.Windows.Forms.CheckBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelActions = new System.Windows.Forms.Label();
             this.buttonSavesnapshot = new System.Windows.Forms.Button();
-            this.label2 = new System.Windows.Forms.Label();
+            this.labelReportToCydemex = new System.Windows.Forms.Label();
             this.textEmail = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
@@ -114,14 +114,14 @@ namespace Plugin.UI.ScriptEngine
             this.checkIncludeSnapshot.Text = "Inkludera databasbild";
             this.checkIncludeSnapshot.UseVisualStyleBackColor = true;
             // 
-            // label1
+            // labelActions
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(135, 216);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(47, 13);
-            this.label1.TabIndex = 12;
-            this.label1.Text = "Åtgärder";
+            this.labelActions.AutoSize = true;
+            this.labelActions.Location = new System.Drawing.Point(135, 216);
+            this.labelActions.Name = "labelActions";
+            this.labelActions.Size = new System.Drawing.Size(47, 13);
+            this.labelActions.TabIndex = 12;
+            this.labelActions.Text = "Åtgärder";
             // 
             // buttonSavesnapshot
             // 
@@ -133,14 +133,14 @@ namespace Plugin.UI.ScriptEngine
             this.buttonSavesnapshot.UseVisualStyleBackColor = true;
             this.buttonSavesnapshot.Click += new System.EventHandler(this.buttonSavesnapshot_Click);
             // 
-            // label2
+            // labelReportToCydemex
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(16, 308);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(166, 13);
-            this.label2.TabIndex = 14;
-            this.label2.Text = "Rapportera till Cydemex för felsökning";
+            this.labelReportToCydemex.AutoSize = true;
+            this.labelReportToCydemex.Location = new System.Drawing.Point(16, 308);
+            this.labelReportToCydemex.Name = "labelReportToCydemex";
+            this.labelReportToCydemex.Size = new System.Drawing.Size(166, 13);
+            this.labelReportToCydemex.TabIndex = 14;
+            this.labelReportToCydemex.Text = "Rapportera till Cydemex för felsökning";
             // 
             // textEmail
             // 
@@ -156,9 +156,9 @@ namespace Plugin.UI.ScriptEngine
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.textEmail);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.labelReportToCydemex);
             this.Controls.Add(this.buttonSavesnapshot);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelActions);
             this.Controls.Add(this.checkIncludeSnapshot);
             this.Controls.Add(this.buttonShowReport);
             this.Controls.Add(this.buttonSend);
@@ -168,15 +168,15 @@ namespace Plugin.UI.ScriptEngine
             this.Name = "WizardPageReport";
             this.Subtitle = "Rapport";
             this.Title = "Databasuppdatering steg 3/3: Rapport";
-            this.ShowFromNext += new System.EventHandler(this.WizardPageScriptFile_ShowFromBack);
+            this.ShowFromNext += new System.EventHandler(this.WizardPageReport_ShowFromNext);
             this.Controls.SetChildIndex(this.labelVersion, 0);
             this.Controls.SetChildIndex(this.labelVersionAfter, 0);
             this.Controls.SetChildIndex(this.buttonSend, 0);
             this.Controls.SetChildIndex(this.buttonShowReport, 0);
             this.Controls.SetChildIndex(this.checkIncludeSnapshot, 0);
-            this.Controls.SetChildIndex(this.label1, 0);
+            this.Controls.SetChildIndex(this.labelActions, 0);
             this.Controls.SetChildIndex(this.buttonSavesnapshot, 0);
-            this.Controls.SetChildIndex(this.label2, 0);
+            this.Controls.SetChildIndex(this.labelReportToCydemex, 0);
             this.Controls.SetChildIndex(this.textEmail, 0);
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -24,7 +24,7 @@ namespace Plugin.UI.ScriptEngine
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void WizardPageScriptFile_ShowFromBack(object sender, EventArgs e)
+        private void WizardPageReport_ShowFromNext(object sender, EventArgs e)
         {
             try
             {
