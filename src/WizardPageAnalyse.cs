@@ -52,8 +52,7 @@ namespace Plugin.UI.ScriptEngine
                 if (!this.ScriptEngine.ScriptBase.IsInitialized)
                 {
                     currentItem = this.statusItemScriptBase;
-                    ScriptEngineInterface.ReportableEventHandler handler;
-                    handler = new ScriptEngineInterface.ReportableEventHandler(scriptEngine_ReportStatusChanged);
+                    ScriptEngineInterface.ReportableEventHandler handler = new ScriptEngineInterface.ReportableEventHandler(scriptEngine_ReportStatusChanged);
                     // A handler left from an earlier, failed load is removed first.
                     this.ScriptEngine.ScriptBase.ProgressUpdate -= handler;
                     this.ScriptEngine.ScriptBase.ProgressUpdate += handler;

@@ -43,7 +43,7 @@ namespace Plugin.UI.ScriptEngine
         }
 
         /// <summary> 
-        /// Spar rapport och ladda och visa rapporten i webbl?sare
+        /// Spar rapport och ladda och visa rapporten i webbläsare
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -168,7 +168,7 @@ namespace Plugin.UI.ScriptEngine
         /// </summary>
         public void SendReportToCydemex()
         {
-            // K?r rapportgenerering och packa samt anv?nd e-post klient
+            // Kör rapportgenerering och packa samt använd e-post klient
             string reportPath = Path.Combine(Path.GetTempPath(), "CydemexUppdateringsRapport");
 
             // The temp folder and the old zip are deleted first so the zip holds only files from
@@ -222,16 +222,16 @@ namespace Plugin.UI.ScriptEngine
         }
 
         /// <summary>
-        /// Radera tempor?r rapportmapp
+        /// Radera temporär rapportmapp
         /// </summary>
-        /// <param name="path">S?kv?g som skall raderas</param>
+        /// <param name="path">Sökväg som skall raderas</param>
         void CleanUp(string path)
         {
             try
             {
                 if (Directory.Exists(path))
                 {
-                    // Kontrollera att aktuell fil ?r borttagen
+                    // Kontrollera att aktuell fil är borttagen
                     Directory.Delete(path, true);
                 }
                 // This path must match zipedFile in SendReportToCydemex for the old archive to be
@@ -246,7 +246,7 @@ namespace Plugin.UI.ScriptEngine
         }
 
         /// <summary>
-        /// Skapa anpassat epost meddelande med filen som parameter och ?ppna meddelandet som dialog
+        /// Skapa anpassat epost meddelande med filen som parameter och öppna meddelandet som dialog
         /// </summary>
         void SendZipByMail(string zipFile)
         {
@@ -265,7 +265,7 @@ namespace Plugin.UI.ScriptEngine
         /// </summary>
         /// <param name="zipFile">Resulterande zip fil som skapas</param>
         /// <param name="sourceFile">Den fil som skall komprimeras</param>
-        /// <returns>S?kv?g till den skapade zip filen</returns>
+        /// <returns>Sökväg till den skapade zip filen</returns>
         string CreateZipFile(string zipFile, string sourceFile)
         {
             try
